@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component.
+/// </summary>
+public class StartButton : MonoBehaviour 
+{
+
+}
