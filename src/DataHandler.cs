@@ -1137,17 +1137,6 @@ public class DataHandler : MonoBehaviour {
 
     public IEnumerator SavingQuizRoutine()
     {
-        // The selected language's file is parsed again first, so jsonQuiz_node points at that
-        // language's tree before the copy.
-        if(GameManager.language == "en")
-        {
-            yield return JSONParseQuizData("en");
-        }
-        if (GameManager.language == "de")
-        {
-            yield return JSONParseQuizData("de");
-        }
-
         int questionsCount = jsonQuiz_node["QUESTIONS"].AsArray.Count;
         for (int i = 0; i < questionsCount; i++)
         {

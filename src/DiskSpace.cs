@@ -1,8 +1,9 @@
+using System.IO;
 using UnityEngine;
 
 
 /// <summary>
-/// Holds free space values filled in elsewhere; AvailableMBAsInt only returns freeMB.
+/// Holds the free space of the data folder's drive, read again on each AvailableMBAsInt.
 /// </summary>
 public class DiskSpace : MonoBehaviour
 {
@@ -11,6 +12,8 @@ public class DiskSpace : MonoBehaviour
 
   public int AvailableMBAsInt()
   {
+    freeBytes = new DriveInfo(Application.persistentDataPath).AvailableFreeSpace;
+    freeMB = (int)(freeBytes / 1000000);
     return freeMB;
   }
 

@@ -337,6 +337,7 @@ public class GameManager : MonoBehaviour
     userDeviceInput.panoramaScreenEnabled = true;
     panoramaPanel.SetActive(true);
     timerPanel.SetActive(true);
+    particles.EnableParticlesWithId(currentPOI.GetComponent<PointOfInterest>().ptcls);
   }
   public void RunPanoramaQuestScreen()
   {

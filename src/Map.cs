@@ -149,8 +149,7 @@ public class Map : MonoBehaviour
 
     /// <summary>
     /// Distance is measured in map units and shown to the player as metres. Over 1100 scores 0,
-    /// over 400 up to 1100 scores 1, and 400 or less scores 3. Exactly 1100 matches no branch and
-    /// is not saved.
+    /// over 400 up to 1100 scores 1, and 400 or less scores 3.
     /// </summary>
     IEnumerator CalculateDistance(){
         marker = GameObject.FindGameObjectWithTag("Marker");
@@ -175,7 +174,7 @@ public class Map : MonoBehaviour
             if(UserInterface.promptAccepted){ BackToSelectionScreen(); }
         } 
         
-        else if(dist < 1100 && dist > 400){
+        else if(dist <= 1100 && dist > 400){
             SavePositionsAndState(1);
             int d = Mathf.CeilToInt(dist);
             DisplayArea(d);
@@ -218,7 +217,7 @@ public class Map : MonoBehaviour
     }
     /// <summary>
     /// Message 17 is followed by the distance rounded up and a verdict: 27 for under 30, 10 for 30
-    /// to 400, 9 for over 400 and under 1100. Other distances leave the text unchanged.
+    /// to 400, 9 for over 400 up to 1100. Other distances leave the text unchanged.
     /// </summary>
     public void DisplayResultsPanel(float distance){
         int distance_int = Mathf.CeilToInt(distance);
@@ -229,7 +228,7 @@ public class Map : MonoBehaviour
         if(distance>=30 && distance<=400){
             resultPanel.transform.GetChild(0).GetComponent<Text>().text = (string)DataHandler.jsonMessage_node["MESSAGES"][17] + " " + distance_int + "m\n" + (string)DataHandler.jsonMessage_node["MESSAGES"][10];
         }
-        if(distance > 400 && distance < 1100){
+        if(distance > 400 && distance <= 1100){
             resultPanel.transform.GetChild(0).GetComponent<Text>().text = (string)DataHandler.jsonMessage_node["MESSAGES"][17] + " " + distance_int + "m\n" + (string)DataHandler.jsonMessage_node["MESSAGES"][9];
         }
     }

@@ -187,6 +187,7 @@ public class RemoteServer : MonoBehaviour
 		Debug.Log("Sizes: " + sizesDebug);
 		yield return CalculateTotalSize(sizes);
 		Debug.LogWarning("Downloadsize: " + requestedFilesizesTotalMB);
+		localDevice.CheckDiskSpace();
 		
 		
 		UserInterface.DisplayPrompt(0, 3, 1);	

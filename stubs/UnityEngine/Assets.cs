@@ -1,0 +1,387 @@
+// Stand-in for the Unity engine (not the engine itself): materials, textures, text assets, Resources and RenderSettings.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        RGB24 = 3,
+        ARGB32 = 5
+    }
+
+    public enum TextureWrapMode
+    {
+        Repeat = 0,
+        Clamp = 1
+    }
+
+    // Keeps its properties in dictionaries; nothing is drawn.
+    public class Material : Object
+    {
+        Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        Dictionary<string, float> floats = new Dictionary<string, float>();
+
+        public Texture mainTexture
+        {
+            get { return GetTexture("_MainTex"); }
+            set { SetTexture("_MainTex", value); }
+        }
+
+        public void SetTexture(string name, Texture value)
+        {
+            textures[name] = value;
+        }
+
+        public Texture GetTexture(string name)
+        {
+            Texture t;
+            return textures.TryGetValue(name, out t) ? t : null;
+        }
+
+        public void SetFloat(string name, float value)
+        {
+            floats[name] = value;
+        }
+
+        public float GetFloat(string name)
+        {
+            float f;
+            return floats.TryGetValue(name, out f) ? f : 0f;
+        }
+    }
+
+    public class Texture : Object
+    {
+        protected int m_Width;
+        protected int m_Height;
+        TextureWrapMode m_WrapMode;
+
+        public int width
+        {
+            get { return m_Width; }
+        }
+
+        public int height
+        {
+            get { return m_Height; }
+        }
+
+        public TextureWrapMode wrapMode
+        {
+            get { return m_WrapMode; }
+            set { m_WrapMode = value; }
+        }
+    }
+
+    // Keeps the image file bytes; width and height come from the PNG or JPEG header. No pixels are decoded.
+    public sealed class Texture2D : Texture
+    {
+        TextureFormat m_Format;
+        byte[] m_Data;
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            m_Width = width;
+            m_Height = height;
+            m_Format = format;
+        }
+
+        public TextureFormat format
+        {
+            get { return m_Format; }
+        }
+
+        // Replaces size, format and bytes with the image's; false (texture unchanged) when the data is no PNG or JPEG.
+        public bool LoadImage(byte[] data)
+        {
+            int w, h;
+            if (ReadPngSize(data, out w, out h))
+            {
+                m_Format = TextureFormat.ARGB32;
+            }
+            else if (ReadJpegSize(data, out w, out h))
+            {
+                m_Format = TextureFormat.RGB24;
+            }
+            else
+            {
+                return false;
+            }
+            m_Width = w;
+            m_Height = h;
+            m_Data = (byte[])data.Clone();
+            return true;
+        }
+
+        // The kept bytes when they are a PNG already; otherwise a blank PNG of the texture's size.
+        public byte[] EncodeToPNG()
+        {
+            int w, h;
+            if (ReadPngSize(m_Data, out w, out h))
+            {
+                return (byte[])m_Data.Clone();
+            }
+            return BlankPng(Math.Max(1, m_Width), Math.Max(1, m_Height));
+        }
+
+        // The kept bytes when they are a JPEG already; otherwise a header-only JPEG carrying the size (no pixel data).
+        public byte[] EncodeToJPG()
+        {
+            int w, h;
+            if (ReadJpegSize(m_Data, out w, out h))
+            {
+                return (byte[])m_Data.Clone();
+            }
+            int ww = Math.Max(1, m_Width), hh = Math.Max(1, m_Height);
+            return new byte[]
+            {
+                0xFF, 0xD8,
+                0xFF, 0xC0, 0x00, 0x0B, 0x08, (byte)(hh >> 8), (byte)hh, (byte)(ww >> 8), (byte)ww, 0x01, 0x01, 0x11, 0x00,
+                0xFF, 0xD9
+            };
+        }
+
+        static bool ReadPngSize(byte[] d, out int w, out int h)
+        {
+            w = h = 0;
+            byte[] sig = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
+            if (d == null || d.Length < 24)
+            {
+                return false;
+            }
+            for (int i = 0; i < 8; i++)
+            {
+                if (d[i] != sig[i])
+                {
+                    return false;
+                }
+            }
+            w = BigEndian(d, 16, 4);
+            h = BigEndian(d, 20, 4);
+            return w > 0 && h > 0;
+        }
+
+        static bool ReadJpegSize(byte[] d, out int w, out int h)
+        {
+            w = h = 0;
+            if (d == null || d.Length < 4 || d[0] != 0xFF || d[1] != 0xD8)
+            {
+                return false;
+            }
+            int p = 2;
+            while (p + 1 < d.Length)
+            {
+                if (d[p] != 0xFF)
+                {
+                    return false;
+                }
+                while (p < d.Length && d[p] == 0xFF)
+                {
+                    p++;
+                }
+                if (p >= d.Length)
+                {
+                    return false;
+                }
+                int marker = d[p++];
+                if (marker == 0xD8 || marker == 0x01 || (marker >= 0xD0 && marker <= 0xD7))
+                {
+                    continue;
+                }
+                if (marker == 0xD9 || marker == 0xDA || p + 2 > d.Length)
+                {
+                    return false;
+                }
+                int len = BigEndian(d, p, 2);
+                bool sof = marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC;
+                if (sof)
+                {
+                    if (p + 7 > d.Length)
+                    {
+                        return false;
+                    }
+                    h = BigEndian(d, p + 3, 2);
+                    w = BigEndian(d, p + 5, 2);
+                    return w > 0 && h > 0;
+                }
+                p += len;
+            }
+            return false;
+        }
+
+        static int BigEndian(byte[] d, int at, int count)
+        {
+            int v = 0;
+            for (int i = 0; i < count; i++)
+            {
+                v = (v << 8) | d[at + i];
+            }
+            return v;
+        }
+
+        static byte[] BlankPng(int w, int h)
+        {
+            MemoryStream raw = new MemoryStream();
+            using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Fastest, true))
+            {
+                byte[] row = new byte[1 + 3 * w];
+                for (int y = 0; y < h; y++)
+                {
+                    z.Write(row, 0, row.Length);
+                }
+            }
+            MemoryStream png = new MemoryStream();
+            png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
+            byte[] ihdr = new byte[13];
+            PutBigEndian(ihdr, 0, w);
+            PutBigEndian(ihdr, 4, h);
+            ihdr[8] = 8;
+            ihdr[9] = 2;
+            WriteChunk(png, "IHDR", ihdr);
+            WriteChunk(png, "IDAT", raw.ToArray());
+            WriteChunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static void WriteChunk(MemoryStream s, string type, byte[] data)
+        {
+            byte[] head = new byte[8];
+            PutBigEndian(head, 0, data.Length);
+            for (int i = 0; i < 4; i++)
+            {
+                head[4 + i] = (byte)type[i];
+            }
+            s.Write(head, 0, 8);
+            s.Write(data, 0, data.Length);
+            uint crc = 0xFFFFFFFFu;
+            crc = Crc(crc, head, 4, 4);
+            crc = Crc(crc, data, 0, data.Length);
+            byte[] tail = new byte[4];
+            PutBigEndian(tail, 0, (int)(crc ^ 0xFFFFFFFFu));
+            s.Write(tail, 0, 4);
+        }
+
+        static uint Crc(uint crc, byte[] d, int at, int count)
+        {
+            for (int i = at; i < at + count; i++)
+            {
+                crc ^= d[i];
+                for (int k = 0; k < 8; k++)
+                {
+                    crc = (crc & 1) != 0 ? 0xEDB88320u ^ (crc >> 1) : crc >> 1;
+                }
+            }
+            return crc;
+        }
+
+        static void PutBigEndian(byte[] d, int at, int v)
+        {
+            d[at] = (byte)(v >> 24);
+            d[at + 1] = (byte)(v >> 16);
+            d[at + 2] = (byte)(v >> 8);
+            d[at + 3] = (byte)v;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        string m_Text;
+
+        public TextAsset(string text)
+        {
+            m_Text = text;
+        }
+
+        public string text
+        {
+            get { return m_Text; }
+        }
+
+        public override string ToString()
+        {
+            return m_Text;
+        }
+    }
+
+    // Prefabs registered by the host first, then files under Application.dataPath + "/Resources/"
+    // (.json/.txt as TextAsset, .png/.jpg as Texture2D); null when nothing matches.
+    public static class Resources
+    {
+        static Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        static Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+        public static void AddPrefab(string path, GameObject prefab)
+        {
+            prefabs[path] = prefab;
+        }
+
+        public static void ClearPrefabs()
+        {
+            prefabs.Clear();
+            loaded.Clear();
+        }
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            GameObject prefab;
+            if (prefabs.TryGetValue(path, out prefab) && systemTypeInstance.IsInstanceOfType(prefab))
+            {
+                return prefab;
+            }
+            string basePath = Path.Combine(Application.dataPath, "Resources", path);
+            foreach (string ext in new[] { ".json", ".txt", ".png", ".jpg" })
+            {
+                string file = basePath + ext;
+                if (!File.Exists(file))
+                {
+                    continue;
+                }
+                Object asset;
+                if (!loaded.TryGetValue(file, out asset))
+                {
+                    asset = ReadAsset(file, ext);
+                    if (asset == null)
+                    {
+                        continue;
+                    }
+                    asset.name = Path.GetFileName(path);
+                    loaded[file] = asset;
+                }
+                if (systemTypeInstance.IsInstanceOfType(asset))
+                {
+                    return asset;
+                }
+            }
+            return null;
+        }
+
+        static Object ReadAsset(string file, string ext)
+        {
+            if (ext == ".json" || ext == ".txt")
+            {
+                return new TextAsset(File.ReadAllText(file));
+            }
+            Texture2D tex = new Texture2D(2, 2, TextureFormat.ARGB32, false);
+            return tex.LoadImage(File.ReadAllBytes(file)) ? tex : null;
+        }
+    }
+
+    public sealed class RenderSettings
+    {
+        static Material m_Skybox = new Material();
+
+        public static Material skybox
+        {
+            get { return m_Skybox; }
+            set { m_Skybox = value; }
+        }
+    }
+}
