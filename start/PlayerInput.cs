@@ -131,7 +131,7 @@ public static class PlayerInput
         }
         for (int i = 0; i < names.Count; i++)
         {
-            names[i] += texts[i] == null ? "" : ": " + texts[i].Replace("\n", " / ");
+            names[i] += texts[i] == null ? "" : ": " + texts[i].Replace("\n", "\\n");
         }
         return names;
     }
@@ -227,12 +227,9 @@ public static class PlayerInput
         var start = go.transform.position;
         Input.SetMousePosition(start);
         Input.SetMouseButton(0, true);
-        foreach (var c in go.GetComponentsInChildren<MonoBehaviour>())
+        foreach (var h in go.GetComponents<IPointerDownHandler>())
         {
-            if (c.gameObject == go && c is IPointerDownHandler h)
-            {
-                Safe(() => { h.OnPointerDown(new PointerEventData(EventSystem.current) { position = start }); return false; });
-            }
+            Safe(() => { h.OnPointerDown(new PointerEventData(EventSystem.current) { position = start }); return false; });
         }
         for (int i = 1; i <= 10; i++)
         {
@@ -244,12 +241,9 @@ public static class PlayerInput
             yield return null;
         }
         yield return null;
-        foreach (var c in go.GetComponentsInChildren<MonoBehaviour>())
+        foreach (var h in go.GetComponents<IPointerUpHandler>())
         {
-            if (c.gameObject == go && c is IPointerUpHandler h)
-            {
-                Safe(() => { h.OnPointerUp(new PointerEventData(EventSystem.current) { position = target }); return false; });
-            }
+            Safe(() => { h.OnPointerUp(new PointerEventData(EventSystem.current) { position = target }); return false; });
         }
         Input.SetMouseButton(0, false);
     }

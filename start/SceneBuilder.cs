@@ -75,7 +75,7 @@ public static class SceneBuilder
     public static void RegisterPrefabs()
     {
         var prompt = Prefab("DefaultPrompt");
-        Label("text", prompt.transform);
+        Label("message", prompt.transform);
         var buttons = Ui("buttons", prompt.transform);
         Label("text", Btn("decline", buttons.transform, null).transform);
         Label("text", Btn("accept", buttons.transform, null).transform);
@@ -83,12 +83,12 @@ public static class SceneBuilder
         prompt.AddComponent<DisableDefMsgPmptOnClick>();
 
         var message = Prefab("DefaultMessage");
-        Label("text", message.transform);
+        Label("message", message.transform);
         message.AddComponent<Button>();
         message.AddComponent<DisableDefMsgPmptOnClick>();
 
         var messageAsPrompt = Prefab("DefaultMessageAsPrompt");
-        Label("text", messageAsPrompt.transform);
+        Label("message", messageAsPrompt.transform);
         messageAsPrompt.AddComponent<Button>();
         messageAsPrompt.AddComponent<MessageAsPrompt>();
         messageAsPrompt.AddComponent<DisableDefMsgPmptOnClick>();
