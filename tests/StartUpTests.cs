@@ -1,0 +1,44 @@
+// Jobs 1 to 3: start-up, content update, image download.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("game")]
+public class StartUpTests
+{
+    readonly ContentServer server;
+
+    public StartUpTests(ContentServer server)
+    {
+        this.server = server;
+    }
+
+    static int[] SetOfLevel(int level)
+    {
+        var ids = Play.SaveData()["LEVELSET_IDS"][level].AsArray;
+        return Enumerable.Range(0, ids.Count).Select(i => (int)ids[i]).ToArray();
+    }
+
+    [Fact]
+    public void FirstStartUpdatesDownloadsAndOpensTheSelectionScreen()
+    {
+        Play.ToSelection(server.Url);
+
+        Assert.Equal(15, PlayerPrefs.GetInt("version"));
+        Assert.Contains("Wähle deinen nächsten Ort", File.ReadAllText(Path.Combine(Play.Data, "local", "msg_de.json")));
+        foreach (var id in new[] { "03", "04", "05" })
+        {
+            Assert.True(File.Exists(Path.Combine(Play.Data, "local", "thumbnails", id + ".png")));
+            Assert.True(File.Exists(Path.Combine(Play.Data, "local", "textures", id + ".jpg")));
+        }
+        var set = SetOfLevel(1);
+        Assert.Equal(new[] { 1, 2, 3, 4, 5 }, set.OrderBy(i => i));
+        var buttons = SceneBuilder.root.GetComponentsInChildren<PoiButton>();
+        Assert.Equal(5, buttons.Length);
+        Assert.All(buttons, b => Assert.NotNull(b.GetComponent<UnityEngine.UI.RawImage>().texture));
+        Assert.False(GameManager.startPanel.activeSelf);
+        Assert.True(Play.Shows("levelText: LEVEL 1"));
+        Assert.Empty(Play.Errors());
+    }
+}
