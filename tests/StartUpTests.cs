@@ -41,4 +41,58 @@ public class StartUpTests
         Assert.True(Play.Shows("levelText: LEVEL 1"));
         Assert.Empty(Play.Errors());
     }
+
+    [Fact]
+    public void SecondStartRestoresTheSetWithoutCopyOrPrompt()
+    {
+        Play.ToSelection(server.Url);
+        var set = SetOfLevel(1);
+        string data = Play.Data;
+
+        Play.Boot(server.Url, data);
+        Play.Until(() => Play.Shows("startButton [button]"));
+
+        Assert.True(Play.Logged("The latest version is installed"));
+        Assert.False(Play.Logged("JSONs copied"));
+        Assert.False(Play.Logged("Display Prompt"));
+        Assert.Equal(set, gameManagerSet());
+        Assert.Equal(set, SetOfLevel(1));
+    }
+
+    static int[] gameManagerSet()
+    {
+        return GameObject.FindWithTag("GameManager").GetComponent<GameManager>().currentSetIDList.ToArray();
+    }
+
+    [Fact]
+    public void DeclinedUpdateAndDownloadKeepTheLocalData()
+    {
+        Play.Boot(server.Url);
+        Play.Until(Play.Prompted);
+        Play.Input("click decline");
+        Play.Until(() => Play.Logged("Downloadsize"));
+        Play.Until(Play.Prompted);
+        Play.Input("click decline");
+        Play.Until(() => Play.Shows("startButton [button]"));
+
+        Assert.Equal(14, PlayerPrefs.GetInt("version"));
+        Assert.DoesNotContain("Wähle deinen nächsten Ort", File.ReadAllText(Path.Combine(Play.Data, "local", "msg_de.json")));
+        Assert.Empty(Directory.GetFiles(Path.Combine(Play.Data, "local", "thumbnails")));
+        Assert.Equal(5, SetOfLevel(1).Length);
+    }
+
+    [Fact]
+    public void OfflineStartReachesTheSelectionScreen()
+    {
+        Play.Boot("http://127.0.0.1:9/");
+        Play.Until(Play.Prompted);
+        Assert.True(Play.Logged("Not Connected"));
+        Play.Input("click decline");
+        Play.Until(() => Play.Shows("startButton [button]"));
+        Play.Input("click startButton");
+
+        Assert.False(GameManager.startPanel.activeSelf);
+        Assert.Equal(5, SetOfLevel(1).Length);
+        Assert.Equal(14, PlayerPrefs.GetInt("version"));
+    }
 }
