@@ -128,6 +128,7 @@ public class Quest : MonoBehaviour
         // checks keep running.
         if (distance < maxDistanceToFinish && !finished)
         {
+            poi = myPoi;
             PoiQuestFinish(myPoi.id);
             finished = true;
         }
