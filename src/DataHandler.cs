@@ -88,7 +88,7 @@ public class DataHandler : MonoBehaviour {
         yield return JSONParseLocal("localData");
         Debug.Log("localData Parsed");
 
-        yield return JSONParseAllMessages();
+        yield return JSONParseMessages(GameManager.language);
 
         yield return JSONParseAllQuiz();
     }

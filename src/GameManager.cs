@@ -263,6 +263,11 @@ public class GameManager : MonoBehaviour
 
   public void NextLevel()
   {
+    StartCoroutine(INextLevel());
+  }
+
+  public IEnumerator INextLevel()
+  {
     // Saves the finished level's stars before they are zeroed and the level goes up.
     UpdateStats();
     currentStars = 0;
@@ -275,10 +280,10 @@ public class GameManager : MonoBehaviour
     Debug.Log("Set next Level: " + currentLevel);
 
 
-    // The new level is saved before its set loads; LoadNewSet is not awaited.
+    // The new level is saved before its set loads.
     PlayerPrefs.SetInt("currentLevel", currentLevel);
 
-    StartCoroutine(dataHandler.LoadNewSet(currentLevel));
+    yield return StartCoroutine(dataHandler.LoadNewSet(currentLevel));
     userInterface.The6thButtonTextAndStar(true);
     userInterface.UpdateSecondaryText(0);
 

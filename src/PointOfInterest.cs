@@ -337,7 +337,6 @@ public class PointOfInterest : MonoBehaviour {
     public IEnumerator ResetMyData()
     {
         aud = 0;
-        ptcls =0;
         active = false;
         totalFinished = false;
         markerSet = false;

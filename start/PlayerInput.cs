@@ -97,7 +97,7 @@ public static class PlayerInput
     }
 
     // One line per active object that shows a text or is a button: its name, [button] and its text
-    // (a button's label is the Text on it or on a direct child).
+    // (a button's label is the Text on it or on a direct child); the options menu with its value and entries.
     public static List<string> Look()
     {
         var names = new List<string>();
@@ -116,6 +116,12 @@ public static class PlayerInput
                 index[go] = names.Count;
                 names.Add(go.name + (b.interactable ? " [button]" : " [button, not interactable]"));
                 texts.Add(null);
+            }
+            else if (c is Dropdown d)
+            {
+                index[go] = names.Count;
+                names.Add(go.name + " [dropdown, " + d.value + "]");
+                texts.Add(string.Join(" | ", d.options.ConvertAll(o => o.text)));
             }
             else if (c is Text t)
             {

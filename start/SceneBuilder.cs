@@ -125,7 +125,9 @@ public static class SceneBuilder
         {
             if (f.FieldType == typeof(AudioSource) && f.Name != "currentMusic")
             {
-                f.SetValue(audio, Obj(f.Name, gmGo.transform).AddComponent<AudioSource>());
+                var source = Obj(f.Name, gmGo.transform).AddComponent<AudioSource>();
+                source.clip = new AudioClip { name = f.Name };
+                f.SetValue(audio, source);
             }
             if (f.FieldType == typeof(AudioMixerSnapshot))
             {
@@ -162,6 +164,7 @@ public static class SceneBuilder
         particles.fireworkDuration = 5;
 
         Tagged(Obj("AllPointsOfInterest", r), "AllPointsOfInterestTag");
+        Tagged(Obj("Background", r), "Background").AddComponent<BackgroundExposure>();
         Obj("EventSystem", r).AddComponent<EventSystem>();
 
         // The canvas (screen space overlay, world units = screen pixels); later children draw on top.
@@ -207,6 +210,8 @@ public static class SceneBuilder
         raycast.markerGhost = ghost;
         map.marker = markerGo;
         var markerArrow = Ui("markerArrow", markerMap.transform, false);
+        markerArrow.AddComponent<Image>();
+        markerArrow.AddComponent<ArrowOverlay>();
         var markerOK = Btn("buttonMarkerOK", markerMap.transform, null, false);
         var markerMapHint = Label("markerMapHint", markerMap.transform, false);
         map.resultPanel = Ui("resultPanel", markerMap.transform, false);
@@ -296,7 +301,7 @@ public static class SceneBuilder
 
         var footer = Tagged(Ui("FooterPanel", c), "FooterPanel");
         var loadSymbol = Ui("loadSymbol", footer.transform, false);
-        Ui("spinner", loadSymbol.transform);
+        Ui("spinner", loadSymbol.transform).AddComponent<LoadingSymbol>();
         Label("loadText", loadSymbol.transform);
         var dropdownGo = Ui("optionsDropdown", footer.transform);
         var dropdown = dropdownGo.AddComponent<Dropdown>();
@@ -305,11 +310,21 @@ public static class SceneBuilder
             dropdown.options.Add(new Dropdown.OptionData());
         }
         dropdownGo.AddComponent<DropdownHelper>();
+        // The footer line, shown while one of the app's back buttons is (ButtonAppNav on each).
+        var line = Ui("lineFooter", footer.transform, false).AddComponent<LineFooter>();
+        line.buttonObjects = new[] { quizQuestBack.gameObject, quest.questBackButton };
+        foreach (var nav in line.buttonObjects)
+        {
+            nav.AddComponent<ButtonAppNav>().line = line.gameObject;
+        }
 
         var statsPanel = Ui("statsPanel", c, false);
         statsPanel.AddComponent<Stats>().dynStats = Label("dynStats", statsPanel.transform);
         Btn("statsClose", statsPanel.transform, () => statsPanel.SetActive(false));
 
+        var debugText = Label("debugText", c);
+        debugText.gameObject.AddComponent<DebugText>();
+        debugText.gameObject.AddComponent<DebugMode>().debugModeOn = false;
         Ui("UI_overlay", c, false);
         var transitionOverlay = Ui("transitionOverlay", c, false);
         transitionOverlay.AddComponent<Image>();
