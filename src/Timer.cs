@@ -139,8 +139,8 @@ public class Timer : MonoBehaviour
         yield return UserInterface.InputRegistered();
         if (UserInterface.promptAccepted)
         {
-            yield return StartCoroutine(FinishPanorama());
             UserInterface.ResetPrompt();
+            yield return StartCoroutine(FinishPanorama());
         }
         
         gameObject.SetActive(false);
