@@ -103,8 +103,8 @@ namespace UnityEngine
         }
     }
 
-    // A GET started by the constructor; `yield return www` waits until it is done.
-    public class WWW : IEnumerator
+    // A GET started by the constructor; `yield return www` waits until it is done (as an AsyncOperation does).
+    public class WWW : AsyncOperation
     {
         readonly Task<HttpResult> task;
 
@@ -118,9 +118,9 @@ namespace UnityEngine
             get { return task.IsCompleted ? task.Result : null; }
         }
 
-        public bool isDone
+        internal override bool IsDoneNow()
         {
-            get { return task.IsCompleted; }
+            return task.IsCompleted;
         }
 
         // Null while running and on success; "404 Not Found" style for HTTP errors; a message for network errors.
@@ -162,21 +162,6 @@ namespace UnityEngine
             {
                 texture.LoadImage(r.body);
             }
-        }
-
-        bool IEnumerator.MoveNext()
-        {
-            return !isDone;
-        }
-
-        object IEnumerator.Current
-        {
-            get { return null; }
-        }
-
-        void IEnumerator.Reset()
-        {
-            throw new NotSupportedException();
         }
     }
 }
