@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 
 namespace UnityEngine
 {
@@ -116,32 +115,15 @@ namespace UnityEngine
             return true;
         }
 
-        // The kept bytes when they are a PNG already; otherwise a blank PNG of the texture's size.
+        // The image the texture holds, as it was loaded (no pixels are decoded or re-encoded here).
         public byte[] EncodeToPNG()
         {
-            int w, h;
-            if (ReadPngSize(m_Data, out w, out h))
-            {
-                return (byte[])m_Data.Clone();
-            }
-            return BlankPng(Math.Max(1, m_Width), Math.Max(1, m_Height));
+            return m_Data == null ? new byte[0] : (byte[])m_Data.Clone();
         }
 
-        // The kept bytes when they are a JPEG already; otherwise a header-only JPEG carrying the size (no pixel data).
         public byte[] EncodeToJPG()
         {
-            int w, h;
-            if (ReadJpegSize(m_Data, out w, out h))
-            {
-                return (byte[])m_Data.Clone();
-            }
-            int ww = Math.Max(1, m_Width), hh = Math.Max(1, m_Height);
-            return new byte[]
-            {
-                0xFF, 0xD8,
-                0xFF, 0xC0, 0x00, 0x0B, 0x08, (byte)(hh >> 8), (byte)hh, (byte)(ww >> 8), (byte)ww, 0x01, 0x01, 0x11, 0x00,
-                0xFF, 0xD9
-            };
+            return EncodeToPNG();
         }
 
         static bool ReadPngSize(byte[] d, out int w, out int h)
@@ -220,69 +202,6 @@ namespace UnityEngine
                 v = (v << 8) | d[at + i];
             }
             return v;
-        }
-
-        static byte[] BlankPng(int w, int h)
-        {
-            MemoryStream raw = new MemoryStream();
-            using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Fastest, true))
-            {
-                byte[] row = new byte[1 + 3 * w];
-                for (int y = 0; y < h; y++)
-                {
-                    z.Write(row, 0, row.Length);
-                }
-            }
-            MemoryStream png = new MemoryStream();
-            png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
-            byte[] ihdr = new byte[13];
-            PutBigEndian(ihdr, 0, w);
-            PutBigEndian(ihdr, 4, h);
-            ihdr[8] = 8;
-            ihdr[9] = 2;
-            WriteChunk(png, "IHDR", ihdr);
-            WriteChunk(png, "IDAT", raw.ToArray());
-            WriteChunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        static void WriteChunk(MemoryStream s, string type, byte[] data)
-        {
-            byte[] head = new byte[8];
-            PutBigEndian(head, 0, data.Length);
-            for (int i = 0; i < 4; i++)
-            {
-                head[4 + i] = (byte)type[i];
-            }
-            s.Write(head, 0, 8);
-            s.Write(data, 0, data.Length);
-            uint crc = 0xFFFFFFFFu;
-            crc = Crc(crc, head, 4, 4);
-            crc = Crc(crc, data, 0, data.Length);
-            byte[] tail = new byte[4];
-            PutBigEndian(tail, 0, (int)(crc ^ 0xFFFFFFFFu));
-            s.Write(tail, 0, 4);
-        }
-
-        static uint Crc(uint crc, byte[] d, int at, int count)
-        {
-            for (int i = at; i < at + count; i++)
-            {
-                crc ^= d[i];
-                for (int k = 0; k < 8; k++)
-                {
-                    crc = (crc & 1) != 0 ? 0xEDB88320u ^ (crc >> 1) : crc >> 1;
-                }
-            }
-            return crc;
-        }
-
-        static void PutBigEndian(byte[] d, int at, int v)
-        {
-            d[at] = (byte)(v >> 24);
-            d[at + 1] = (byte)(v >> 16);
-            d[at + 2] = (byte)(v >> 8);
-            d[at + 3] = (byte)v;
         }
     }
 
