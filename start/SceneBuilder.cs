@@ -1,5 +1,5 @@
 // The start's scene 0 (host side, not part of the game): the objects, components, tags, inspector values and
-// button wiring that the scripts in src/ look up, laid out as /work/shared/SCENE.md describes, plus the prefabs.
+// button wiring that the scripts in src/ look up, plus the prefabs.
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -71,7 +71,7 @@ public static class SceneBuilder
         return go;
     }
 
-    // SCENE.md §5: the three prompt prefabs and the place prefab (active, used as GameManager.poiGameObject).
+    // The three prompt prefabs and the place prefab (active, used as GameManager.poiGameObject).
     public static void RegisterPrefabs()
     {
         var prompt = Prefab("DefaultPrompt");
