@@ -35,11 +35,6 @@ namespace UnityEngine
             m_PersistentDataPath = Path.GetFullPath(path).TrimEnd('/', '\\');
         }
 
-        public static void SetDataPath(string path)
-        {
-            m_DataPath = Path.GetFullPath(path).TrimEnd('/', '\\');
-        }
-
         public static void Quit()
         {
             quitRequested = true;
@@ -49,22 +44,15 @@ namespace UnityEngine
     public sealed class Screen
     {
         static int m_Width = 1080;
-        static int m_Height = 1920;
 
         public static int width
         {
             get { return m_Width; }
         }
 
-        public static int height
-        {
-            get { return m_Height; }
-        }
-
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             m_Width = width;
-            m_Height = height;
         }
     }
 

@@ -13,7 +13,6 @@ namespace UnityEngine
 
     public enum TextureWrapMode
     {
-        Repeat = 0,
         Clamp = 1
     }
 
@@ -26,7 +25,6 @@ namespace UnityEngine
         public Texture mainTexture
         {
             get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
         }
 
         public void SetTexture(string name, Texture value)
@@ -54,19 +52,7 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        protected int m_Width;
-        protected int m_Height;
         TextureWrapMode m_WrapMode;
-
-        public int width
-        {
-            get { return m_Width; }
-        }
-
-        public int height
-        {
-            get { return m_Height; }
-        }
 
         public TextureWrapMode wrapMode
         {
@@ -75,42 +61,23 @@ namespace UnityEngine
         }
     }
 
-    // Keeps the image file bytes; width and height come from the PNG or JPEG header. No pixels are decoded.
+    // Keeps the image file bytes (a PNG or JPEG, known by its header). No pixels are decoded.
     public sealed class Texture2D : Texture
     {
-        TextureFormat m_Format;
         byte[] m_Data;
 
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
-            m_Width = width;
-            m_Height = height;
-            m_Format = format;
         }
 
-        public TextureFormat format
-        {
-            get { return m_Format; }
-        }
-
-        // Replaces size, format and bytes with the image's; false (texture unchanged) when the data is no PNG or JPEG.
+        // Replaces the bytes with the image's; false (texture unchanged) when the data is no PNG or JPEG.
         public bool LoadImage(byte[] data)
         {
             int w, h;
-            if (ReadPngSize(data, out w, out h))
-            {
-                m_Format = TextureFormat.ARGB32;
-            }
-            else if (ReadJpegSize(data, out w, out h))
-            {
-                m_Format = TextureFormat.RGB24;
-            }
-            else
+            if (!ReadPngSize(data, out w, out h) && !ReadJpegSize(data, out w, out h))
             {
                 return false;
             }
-            m_Width = w;
-            m_Height = h;
             m_Data = (byte[])data.Clone();
             return true;
         }
@@ -212,11 +179,6 @@ namespace UnityEngine
         public TextAsset(string text)
         {
             m_Text = text;
-        }
-
-        public string text
-        {
-            get { return m_Text; }
         }
 
         public override string ToString()

@@ -21,19 +21,10 @@ namespace UnityEngine
     {
     }
 
-    // Remembers the last state played.
     public class Animator : Behaviour
     {
-        string m_State;
-
-        public string currentState
-        {
-            get { return m_State; }
-        }
-
         public void Play(string stateName)
         {
-            m_State = stateName;
         }
     }
 
@@ -41,13 +32,12 @@ namespace UnityEngine
     {
     }
 
-    // isPlaying from Play() until Stop(); PlayOneShot only records the clip.
+    // isPlaying from Play() until Stop(); PlayOneShot only counts the call.
     public sealed class AudioSource : Behaviour
     {
         AudioClip m_Clip;
         float m_Pitch = 1f;
         bool m_Playing;
-        AudioClip m_LastOneShot;
         int m_OneShotCount;
 
         public AudioClip clip
@@ -67,11 +57,6 @@ namespace UnityEngine
             get { return m_Playing; }
         }
 
-        public AudioClip lastOneShot
-        {
-            get { return m_LastOneShot; }
-        }
-
         public int oneShotCount
         {
             get { return m_OneShotCount; }
@@ -89,7 +74,6 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip)
         {
-            m_LastOneShot = clip;
             m_OneShotCount++;
         }
     }
@@ -120,11 +104,6 @@ namespace UnityEngine
                 set { system.m_EmissionEnabled = value; }
             }
 
-            public int burstCount
-            {
-                get { return system.m_Bursts.Length; }
-            }
-
             public void SetBurst(int index, Burst burst)
             {
                 if (index >= system.m_Bursts.Length)
@@ -132,11 +111,6 @@ namespace UnityEngine
                     Array.Resize(ref system.m_Bursts, index + 1);
                 }
                 system.m_Bursts[index] = burst;
-            }
-
-            public Burst GetBurst(int index)
-            {
-                return system.m_Bursts[index];
             }
         }
 
@@ -171,13 +145,11 @@ namespace UnityEngine
         public Vector3 center
         {
             get { return m_Center; }
-            set { m_Center = value; }
         }
 
         public Vector3 size
         {
             get { return m_Size; }
-            set { m_Size = value; }
         }
     }
 
@@ -226,11 +198,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class TooltipAttribute : PropertyAttribute
     {
-        public readonly string tooltip;
-
         public TooltipAttribute(string tooltip)
         {
-            this.tooltip = tooltip;
         }
     }
 }
@@ -244,13 +213,9 @@ namespace UnityEngine.Audio
         public static readonly Dictionary<string, AudioMixerSnapshot> active = new Dictionary<string, AudioMixerSnapshot>();
 
         public string mixer = "";
-        public float lastTransitionTime = -1f;
-        public float lastTimeToReach;
 
         public void TransitionTo(float timeToReach)
         {
-            lastTransitionTime = Time.time;
-            lastTimeToReach = timeToReach;
             active[mixer ?? ""] = this;
         }
     }

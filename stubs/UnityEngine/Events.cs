@@ -13,11 +13,6 @@ namespace UnityEngine.Events
     {
         protected readonly List<Delegate> listeners = new List<Delegate>();
 
-        public int listenerCount
-        {
-            get { return listeners.Count; }
-        }
-
         public void RemoveAllListeners()
         {
             listeners.Clear();
@@ -75,11 +70,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Remove(call);
         }
 
         public void Invoke(T0 arg0)

@@ -13,9 +13,7 @@ namespace UnityEngine
     {
         Began,
         Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Stationary
     }
 
     public enum LocationServiceStatus
@@ -28,7 +26,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
@@ -136,11 +133,6 @@ namespace UnityEngine
         public static void SetKeyDown(KeyCode key)
         {
             keysDown.Add(key);
-        }
-
-        public static void SetAxis(string axisName, float value)
-        {
-            axes[axisName] = value;
         }
 
         // Kept until set again. A touch in phase Began also counts as a press of mouse button 0 at its position.

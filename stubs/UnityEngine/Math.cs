@@ -25,11 +25,6 @@ namespace UnityEngine
             return (a - b).magnitude;
         }
 
-        public static Vector2 operator +(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x + b.x, a.y + b.y);
-        }
-
         public static Vector2 operator -(Vector2 a, Vector2 b)
         {
             return new Vector2(a.x - b.x, a.y - b.y);
@@ -69,11 +64,6 @@ namespace UnityEngine
             get { return new Vector3(0f, 0f, 0f); }
         }
 
-        public static Vector3 one
-        {
-            get { return new Vector3(1f, 1f, 1f); }
-        }
-
         public float magnitude
         {
             get { return (float)Math.Sqrt(x * x + y * y + z * z); }
@@ -90,11 +80,6 @@ namespace UnityEngine
             return (a - b).magnitude;
         }
 
-        public static Vector3 Scale(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        }
-
         public static Vector3 operator +(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -105,24 +90,9 @@ namespace UnityEngine
             return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
-        public static Vector3 operator -(Vector3 a)
-        {
-            return new Vector3(-a.x, -a.y, -a.z);
-        }
-
         public static Vector3 operator *(Vector3 a, float d)
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
-
-        public static Vector3 operator *(float d, Vector3 a)
-        {
-            return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
-
-        public static Vector3 operator /(Vector3 a, float d)
-        {
-            return new Vector3(a.x / d, a.y / d, a.z / d);
         }
 
         public override string ToString()
@@ -198,12 +168,6 @@ namespace UnityEngine
                 d += 360.0;
             }
             return d >= 360.0 ? 0f : (float)d;
-        }
-
-        public static Quaternion Inverse(Quaternion q)
-        {
-            float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
-            return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
 
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)

@@ -205,10 +205,5 @@ namespace UnityEngine
         {
             return base.GetHashCode();
         }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
-        }
     }
 }

@@ -35,17 +35,5 @@ namespace UnityEngine.SceneManagement
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
             }
         }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            if (sceneBuildIndex == 0 && EngineHost.sceneName != null)
-            {
-                EngineHost.loadPending = true;
-            }
-            else
-            {
-                Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings.");
-            }
-        }
     }
 }

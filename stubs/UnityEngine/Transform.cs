@@ -207,13 +207,11 @@ namespace UnityEngine
         public Vector2 anchoredPosition
         {
             get { return new Vector2(localPos.x, localPos.y); }
-            set { localPos = new Vector3(value.x, value.y, localPos.z); }
         }
 
         public Vector3 anchoredPosition3D
         {
             get { return localPos; }
-            set { localPos = value; }
         }
 
         public Vector2 sizeDelta
