@@ -23,6 +23,12 @@ namespace UnityEngine
         public byte[] body = new byte[0];
         public Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
+        // The network error, or for an HTTP error status the prefix, status and reason; null on success.
+        public string Error(string prefix)
+        {
+            return networkError ?? (status >= 400 ? prefix + status + " " + reason : null);
+        }
+
         public static Task<HttpResult> Fetch(HttpMethod method, string url)
         {
             return Task.Run(async () =>
@@ -129,15 +135,7 @@ namespace UnityEngine
             get
             {
                 HttpResult r = result;
-                if (r == null)
-                {
-                    return null;
-                }
-                if (r.networkError != null)
-                {
-                    return r.networkError;
-                }
-                return r.status >= 400 ? r.status + " " + r.reason : null;
+                return r == null ? null : r.Error("");
             }
         }
 
@@ -227,15 +225,7 @@ namespace UnityEngine.Networking
             get
             {
                 HttpResult r = result;
-                if (r == null)
-                {
-                    return null;
-                }
-                if (r.networkError != null)
-                {
-                    return r.networkError;
-                }
-                return r.status >= 400 ? "HTTP/1.1 " + r.status + " " + r.reason : null;
+                return r == null ? null : r.Error("HTTP/1.1 ");
             }
         }
 
