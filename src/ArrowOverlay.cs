@@ -27,6 +27,6 @@ public class ArrowOverlay : MonoBehaviour
     }
     void OnDisable()
     {
-        StopCoroutine("FadeInOutLoop");
+        StopAllCoroutines();
     }
 }

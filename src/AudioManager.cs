@@ -100,10 +100,10 @@ public class AudioManager : MonoBehaviour
     {
         // This runs synchronously when StartCoroutine is called, so it captures the old loop only
         // if it is started before currentMusic is reassigned.
-        previousMusic = currentMusic;
+        AudioSource previousMusic = currentMusic;
         // Stop only after the new snapshot has fully taken over, plus 1.5 s of margin.
         yield return new WaitForSeconds(transitionTime + 1.5f);
-        if(previousMusic != null && previousMusic.isPlaying)
+        if(previousMusic != null && previousMusic.isPlaying && previousMusic != currentMusic)
         {
             previousMusic.Stop();
         }

@@ -481,7 +481,7 @@ public class DataHandler : MonoBehaviour {
     /// </summary>
     public IEnumerator LoadJSON()
     {
-        JSONParseAllQuiz();
+        yield return StartCoroutine(JSONParseAllQuiz());
         JSONParseLocal("localData");
         JSONParseLocalSave("saveData");
         if (!allPoiObjectsLoaded)
@@ -593,16 +593,17 @@ public class DataHandler : MonoBehaviour {
 
         // IF current List is not complete >> add from dumplist
         string debugPossibleList = "";
-        // Tops the candidate list up to five from the dump, so POIs already played can be reused
-        // when too few unplayed ones remain for this level. Zero entries are skipped because
-        // AddCurrentListToDump pushes 0 to mark an empty current set.
-        while (possibleIdsList.Count < 5)
+        // Tops the candidate list up from this level's POIs in the dump, so POIs already played can
+        // be reused when too few unplayed ones remain for this level. One pass reads the whole dump.
+        // Zero entries are skipped because AddCurrentListToDump pushes 0 to mark an empty current
+        // set.
+        if (possibleIdsList.Count < 5)
         {          
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < dumpList.Count; i++)
             {
                 if (dumpList.Count > 0)
                 {
-                    if (dumpList[i] != 0)
+                    if (dumpList[i] != 0 && jsonLocalData_node["POINTSOFINTEREST"][dumpList[i]][3]["LEVEL"] == levelNr)
                     {
                         if (!possibleIdsList.Contains(dumpList[i]))
                         {
@@ -630,6 +631,7 @@ public class DataHandler : MonoBehaviour {
                 dumpList.Remove(i);
             }
         }
+        listToRemove.Clear();
 
         // FILLING CURRENT SET LIST TO USE!
         if (newSetIdList.Count > 1)
@@ -637,15 +639,16 @@ public class DataHandler : MonoBehaviour {
             newSetIdList.Clear();
         }
         string debugCurrentSetIDList = "";
-        // A set always has five POIs. LoadCurrentSetPois reads exactly indices 0..4 of
-        // currentSetIDList, so this count and that loop must change together.
-        while(newSetIdList.Count < 5)
+        // A set has five POIs, or all of the level's POIs when it has fewer. LoadCurrentSetPois
+        // reads at most indices 0..4 of currentSetIDList, so this count and that loop must change
+        // together.
+        while(newSetIdList.Count < 5 && newSetIdList.Count < possibleIdsList.Count)
         {
             // Random.Range with ints excludes the upper bound, so this draws from Min()-1 up to
             // Max() inclusive and only ids present in possibleIdsList are kept. For possible ids
             // {3, 7, 9} the draw covers 2..9, and the 2, 4, 5, 6 and 8 draws are rejected. The
-            // loop retries once per frame until five distinct ids are picked, so possibleIdsList
-            // must hold at least five ids here.
+            // loop retries once per frame until five distinct ids, or all possible ids, are
+            // picked.
             int newId = UnityEngine.Random.Range((possibleIdsList.Min()-1), (possibleIdsList.Max()+1));
             if(possibleIdsList.Contains(newId) && !newSetIdList.Contains(newId))
             {
@@ -838,7 +841,7 @@ public class DataHandler : MonoBehaviour {
 
         // btn advances only when a matching object is found, so thumbnail buttons are filled in
         // order with no gaps, one per found POI.
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < 5 && i < gameManager.currentSetIDList.Count; i++)
         {
             int setGOActive = gameManager.currentSetIDList[i];
 
@@ -923,7 +926,7 @@ public class DataHandler : MonoBehaviour {
             poi.markerX = jsonSaveData_node["POINTSOFINTEREST"][i][13]["MARKER_LOC_X"];
             poi.markerY = jsonSaveData_node["POINTSOFINTEREST"][i][14]["MARKER_LOC_Y"];
             poi.areaCenterX = jsonSaveData_node["POINTSOFINTEREST"][i][15]["AREA_LOC_X"];
-            poi.areaCenterX = jsonSaveData_node["POINTSOFINTEREST"][i][16]["AREA_LOC_Y"];
+            poi.areaCenterY = jsonSaveData_node["POINTSOFINTEREST"][i][16]["AREA_LOC_Y"];
             poi.panoFinished = jsonSaveData_node["POINTSOFINTEREST"][i][17]["PANO_FINISHED"];
         }
         gameManager.allLevelPoiGoList.Add(poiGO);
@@ -1042,8 +1045,9 @@ public class DataHandler : MonoBehaviour {
 
     IEnumerator SaveSet(int lvl)
     {
-        // Entries are written by index over the existing ID_DUMP array, and the new set overwrites
-        // indices 0..4 of this level's LEVELSET_IDS.
+        // ID_DUMP is written anew from the dump, and the new set overwrites indices 0..4 of this
+        // level's LEVELSET_IDS.
+        jsonSaveData_node["ID_DUMP"] = new JSONArray();
         for (int i = 0; i < dumpList.Count; i++)
         {
             jsonSaveData_node["ID_DUMP"][i] = dumpList[i];
@@ -1079,7 +1083,7 @@ public class DataHandler : MonoBehaviour {
         jsonSaveData_node["POINTSOFINTEREST"][id][13]["MARKER_LOC_X"] = p.markerX;
         jsonSaveData_node["POINTSOFINTEREST"][id][14]["MARKER_LOC_Y"] = p.markerY;
         jsonSaveData_node["POINTSOFINTEREST"][id][15]["AREA_LOC_X"] = p.areaCenterX;
-        jsonSaveData_node["POINTSOFINTEREST"][id][16]["AREA_LOC_Y"] = p.areaCenterX;
+        jsonSaveData_node["POINTSOFINTEREST"][id][16]["AREA_LOC_Y"] = p.areaCenterY;
         jsonSaveData_node["POINTSOFINTEREST"][id][17]["PANO_FINISHED"] = p.panoFinished;
         yield return StartCoroutine(SaveLocalData(false));
         yield return null;
@@ -1109,7 +1113,7 @@ public class DataHandler : MonoBehaviour {
             jsonSaveData_node["POINTSOFINTEREST"][p.id][13]["MARKER_LOC_X"] = p.markerX;
             jsonSaveData_node["POINTSOFINTEREST"][p.id][14]["MARKER_LOC_Y"] = p.markerY;
             jsonSaveData_node["POINTSOFINTEREST"][p.id][15]["AREA_LOC_X"] = p.areaCenterX;
-            jsonSaveData_node["POINTSOFINTEREST"][p.id][16]["AREA_LOC_Y"] = p.areaCenterX;
+            jsonSaveData_node["POINTSOFINTEREST"][p.id][16]["AREA_LOC_Y"] = p.areaCenterY;
             jsonSaveData_node["POINTSOFINTEREST"][p.id][17]["PANO_FINISHED"] = p.panoFinished;
         }
         yield return StartCoroutine(SaveLocalData(false));
@@ -1123,7 +1127,7 @@ public class DataHandler : MonoBehaviour {
         Debug.Log("Saved.");
         if (andLoad)
         {
-            LoadJSON();
+            yield return StartCoroutine(LoadJSON());
             Debug.Log("Loaded.");
         }
         yield return null;

@@ -6,6 +6,7 @@ using UnityEngine;
 public class PanelTimeout : MonoBehaviour
 {
     private void OnEnable() {
+        CancelInvoke("Disable");
         Invoke("Disable", 4);
     }
     private void Disable(){

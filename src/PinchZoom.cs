@@ -45,9 +45,9 @@ public class PinchZoom : MonoBehaviour
 
 				var temp = mapRect.localScale;
 
-				// The scale is set from this frame's pinch delta alone, not from the current
-				// scale, so it does not build up across frames.
-				var orthographicSize = deltaMagnitudeDiff * orthoZoomSpeed;
+				// The current scale changes by this frame's pinch delta, so it builds up across
+				// frames.
+				var orthographicSize = temp.x;
 
 				orthographicSize += deltaMagnitudeDiff * orthoZoomSpeed;
                 // Overwritten at once by the clamped assignment below; only the z component of the

@@ -161,8 +161,7 @@ public class RemoteServer : MonoBehaviour
 	{
 
 		
-		// filesToDownload is never cleared here, so calling this twice adds the URLs again and
-		// counts their sizes twice.
+		filesToDownload.Clear();
 		requestedFilesizesTotalMB = 0;
 		foreach(string thumb in thumbDownloadQueue)
 		{
@@ -276,6 +275,7 @@ public class RemoteServer : MonoBehaviour
 				byte[] bytes = tex.EncodeToJPG();
 				yield return bytes;
 				File.WriteAllBytes(localDevice.skyboxTextureFolder + filename , bytes);
+				Destroy(tex);
 
 				Debug.Log ("Finished Downloading thumbnail!");
 			}
@@ -289,6 +289,7 @@ public class RemoteServer : MonoBehaviour
 				byte[] bytes = tex.EncodeToPNG();
 				yield return bytes;
 				File.WriteAllBytes(localDevice.thumbnailTextureFolder + filename , bytes);
+				Destroy(tex);
 				
 				Debug.Log ("Finished Downloading thumbnail!");
 			}
@@ -409,6 +410,7 @@ public class RemoteServer : MonoBehaviour
 			byte[] bytes = tex.EncodeToPNG();
 			yield return bytes;
 			File.WriteAllBytes(localDevice.thumbnailTextureFolder + thumb , bytes);
+			Destroy(tex);
 			
 			Debug.Log ("Finished Downloading thumbnail!");
 		}
@@ -451,11 +453,11 @@ public class RemoteServer : MonoBehaviour
 			Int32.TryParse(contentLength, out filesize);
 			
 			requestedFilesizesTotalMB += filesize;
-			
+			webRequest.Dispose();
 		}
-		// Integer division truncates before rounding: 2,900,000 bytes gives 2, not 3. The int
-		// total also overflows beyond about 2.1 GB.
-		requestedFilesizesTotalMB = Mathf.RoundToInt(requestedFilesizesTotalMB / 1000000);
+		// Rounded to whole megabytes: 2,900,000 bytes gives 3. The int total overflows beyond
+		// about 2.1 GB.
+		requestedFilesizesTotalMB = Mathf.RoundToInt(requestedFilesizesTotalMB / 1000000f);
 
 		fileSizeRequestFinished = true;
 

@@ -154,9 +154,10 @@ public class TextureManager : MonoBehaviour
 		if(newEmptyTexture == null)
 		{
 			Debug.LogError("Texture is null :( .");
+			// A missing file is only logged, and the skybox stays as it is.
+			yield break;
 		}
 		
-		// A missing file is only logged; setting wrapMode on the null texture then throws.
 		skyboxTexture = newEmptyTexture;
 		skyboxTexture.wrapMode = TextureWrapMode.Clamp;
 

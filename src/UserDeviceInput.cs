@@ -39,6 +39,7 @@ public class UserDeviceInput : MonoBehaviour {
     public void ResetCam()
     {
         isGyroSelected = false;
+        touchInputEnabled = false;
         lpys.enabled = false;
         user.transform.rotation = initialOrientation;
         user.transform.GetChild(0).transform.rotation = initialOrientation;

@@ -194,6 +194,32 @@ public class LevelOptionsTests
         Assert.Equal(new[] { 0 }.Concat(first).Concat(second), Ids("ID_DUMP"));
         Assert.Equal(third.OrderBy(i => i), Set.Select(p => p.id).OrderBy(i => i));
         Assert.True(Play.Shows("levelText: LEVEL 2"));
+
+        // All ten places of level 2 are in the dump: the new set comes back out of it, from level 2.
+        Rebuilt(() => Play.Input("key B"));
+        var fourth = Ids("LEVELSET_IDS", 2);
+        Assert.Equal(5, fourth.Distinct().Count());
+        Assert.All(fourth, id => Assert.Equal(2, Data(id, 3, "LEVEL")));
+        Assert.Equal(fourth.OrderBy(i => i), Set.Select(p => p.id).OrderBy(i => i));
+        Assert.Equal(new[] { 0 }.Concat(first), Ids("ID_DUMP"));
+        Assert.Empty(Play.Errors());
+    }
+
+    // Past the last level there are no places: the level loads empty instead of drawing forever.
+    [Fact]
+    public void LevelWithoutPlacesLoadsAnEmptySet()
+    {
+        Play.ToSelection(server.Url);
+        GameManager.currentLevel = 5;
+        foreach (var p in Set.Take(4))
+        {
+            Guessed(p, 3);
+        }
+        Gm.RunSelectionScreen();
+        Step("click nextLevel", "RUN Selection Screen");
+        Assert.True(Play.Shows("levelText: LEVEL 6"));
+        Assert.Empty(Set);
+        Assert.False(Find<DataHandler>().isCreatingNewSet);
         Assert.Empty(Play.Errors());
     }
 

@@ -3,6 +3,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Lean.Touch;
 using UnityEngine;
 using Xunit;
 
@@ -180,9 +181,19 @@ public class QuizQuestTests
         Play.Frames(5);
         Assert.True(Play.Shows("panoramaToQuestButton [button]"));
         Assert.False(Play.Shows("questDistanceText"));
+        var touch = GameObject.FindWithTag("Player").GetComponent<LeanPitchYawSmooth>();
+        Play.Input("tap 540 960");
+        Assert.True(touch.enabled);
         Play.Input("click panoramaToQuestButton");
         Play.Frames(5);
         Assert.True(Play.Shows("overrideQuestFinish [button]"));
+        // Back in the panorama, the gyro steers again until the first tap hands over to touch.
+        Play.Input("click questPoiThumbnail");
+        Assert.False(touch.enabled);
+        Play.Input("tap 540 960");
+        Assert.True(touch.enabled);
+        Play.Input("click panoramaToQuestButton");
+        Play.Frames(5);
 
         Gps(poi, 10, 10);
         Play.Frames(5);

@@ -79,6 +79,14 @@ public class StartUpTests
         Assert.DoesNotContain("Wähle deinen nächsten Ort", File.ReadAllText(Path.Combine(Play.Data, "local", "msg_de.json")));
         Assert.Empty(Directory.GetFiles(Path.Combine(Play.Data, "local", "thumbnails")));
         Assert.Equal(5, SetOfLevel(1).Length);
+
+        // A place whose panorama is neither bundled nor downloaded: the skybox stays as it is.
+        Play.Input("click startButton");
+        var set = GameObject.FindWithTag("GameManager").GetComponent<GameManager>().currentSet;
+        Play.Input("click " + set.Single(g => g.name == "03").GetComponent<PointOfInterest>().mybutton.name);
+        Play.Until(() => Play.Logged("Start Panorama of POI: 3"));
+        Assert.Same(TextureManager.defaultSkyboxTexture, RenderSettings.skybox.mainTexture);
+        Assert.Equal(new[] { "Error: Texture is null :( ." }, Play.Errors());
     }
 
     [Fact]

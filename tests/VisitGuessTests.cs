@@ -167,6 +167,14 @@ public class VisitGuessTests
         Assert.InRange((float)Saved(2, 13, "MARKER_LOC_X"), p.map_x - 2, p.map_x + 2);
         Assert.InRange((float)Saved(2, 14, "MARKER_LOC_Y"), p.map_y - 2, p.map_y + 2);
         Assert.Empty(Play.Errors());
+
+        // The area's x holds the distance and its y stays 0, also after a second start.
+        float distance = Saved(2, 15, "AREA_LOC_X");
+        Assert.Equal(0f, (float)Saved(2, 16, "AREA_LOC_Y"));
+        Play.Boot(server.Url, Play.Data);
+        Play.Until(() => Play.Shows("startButton [button]"));
+        Assert.NotEqual(0f, distance);
+        Assert.Equal(distance, Place(2).areaCenterX);
     }
 
     // The bands: 400 or less 3 stars, over 400 up to 1100 one star, over 1100 none.
@@ -248,8 +256,10 @@ public class VisitGuessTests
             Assert.Equal(SceneBuilder.MapScale, map.transform.localScale.x);
             zoom.pinchZoomEnabled = true;
             Play.Frames(1);
-            Assert.Equal(100, map.transform.localScale.x);
-            Assert.Equal(100, map.transform.localScale.y);
+            Assert.Equal(SceneBuilder.MapScale + 50, map.transform.localScale.x, 3);
+            Assert.Equal(SceneBuilder.MapScale + 50, map.transform.localScale.y, 3);
+            Play.Frames(1);
+            Assert.Equal(SceneBuilder.MapScale + 100, map.transform.localScale.x, 3);
         }
         finally
         {

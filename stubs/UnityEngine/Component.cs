@@ -126,6 +126,11 @@ namespace UnityEngine
             Scheduler.AddInvoke(this, methodName, time, 0f, false);
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            Scheduler.CancelInvokes(this, methodName);
+        }
+
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Scheduler.AddInvoke(this, methodName, time, repeatRate, true);

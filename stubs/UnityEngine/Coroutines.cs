@@ -199,6 +199,11 @@ namespace UnityEngine
             invokes.RemoveAll(call => ReferenceEquals(call.owner, owner));
         }
 
+        internal static void CancelInvokes(MonoBehaviour owner, string methodName)
+        {
+            invokes.RemoveAll(call => ReferenceEquals(call.owner, owner) && call.methodName == methodName);
+        }
+
         // The frame's coroutine phase, then its Invoke phase.
         internal static void RunDue()
         {

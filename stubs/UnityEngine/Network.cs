@@ -236,6 +236,11 @@ namespace UnityEngine.Networking
             string v;
             return r != null && name != null && r.headers.TryGetValue(name, out v) ? v : null;
         }
+
+        // No native request to release here.
+        public void Dispose()
+        {
+        }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
