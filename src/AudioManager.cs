@@ -12,7 +12,6 @@ public class AudioManager : MonoBehaviour
     [Tooltip("Transition time in seconds")]
     public float transitionTime;
     public AudioSource currentMusic;
-    AudioSource previousMusic;
 
     public AudioMixerSnapshot channel1solo;
     public AudioMixerSnapshot channel2solo;

@@ -194,14 +194,10 @@ namespace UnityEngine
             invokes.Add(call);
         }
 
-        internal static void CancelInvokes(MonoBehaviour owner)
+        // A null name cancels all of the owner's Invokes, as Stop does for coroutines.
+        internal static void CancelInvokes(MonoBehaviour owner, string methodName = null)
         {
-            invokes.RemoveAll(call => ReferenceEquals(call.owner, owner));
-        }
-
-        internal static void CancelInvokes(MonoBehaviour owner, string methodName)
-        {
-            invokes.RemoveAll(call => ReferenceEquals(call.owner, owner) && call.methodName == methodName);
+            invokes.RemoveAll(call => ReferenceEquals(call.owner, owner) && (methodName == null || call.methodName == methodName));
         }
 
         // The frame's coroutine phase, then its Invoke phase.
