@@ -850,12 +850,11 @@ public class DataHandler : MonoBehaviour {
                 if (go.name == setGOActive.ToString("00") )
                 {
                     Debug.Log("Found Poi: " + go.name);
-                    GameObject poiGOToActivate = go;
-                    PointOfInterest poi = poiGOToActivate.GetComponent<PointOfInterest>();
+                    PointOfInterest poi = go.GetComponent<PointOfInterest>();
                     
                     // The button and thumbnail are bound before the object is activated and
                     // initialised, so the POI already has its button when InitializePoi runs.
-                    yield return StartCoroutine(ApplyButton(poiGOToActivate, btn));
+                    yield return StartCoroutine(ApplyButton(go, btn));
                     SetPoiActive(go.name);
                     // Started without waiting: each button is re-enabled 0.2 seconds later while
                     // the loop carries on with the next POI.
@@ -1055,7 +1054,7 @@ public class DataHandler : MonoBehaviour {
 
         for (int i = 0; i < newSetIdList.Count; i++)
         {
-            jsonSaveData_node["LEVELSET_IDS"][(lvl)][i] = newSetIdList[i];
+            jsonSaveData_node["LEVELSET_IDS"][lvl][i] = newSetIdList[i];
         }
         File.WriteAllText(GameManager.dataPath + "saveData.json", jsonSaveData_node.ToString());
         yield return null;

@@ -52,7 +52,7 @@ public class Particles : MonoBehaviour {
         ParticleSystem ps = fireworks.GetComponent<ParticleSystem>();
         var em = ps.emission;
         em.enabled = true;
-        em.SetBurst(0, new ParticleSystem.Burst(0f, (short)15, (short)22, 0, 0.5f));
+        em.SetBurst(0, new ParticleSystem.Burst(0f, 15, 22, 0, 0.5f));
 
         yield return new WaitForSeconds(rand);
         fireworks.transform.localPosition = RandomizedPosition();
@@ -64,7 +64,7 @@ public class Particles : MonoBehaviour {
         }else{
             // The final burst is larger. After 4 s emission stops and all effects are disabled,
             // which also resets timeSinceStart.
-            em.SetBurst(0, new ParticleSystem.Burst(0f, (short)24, (short)50, 1, 0f));
+            em.SetBurst(0, new ParticleSystem.Burst(0f, 24, 50, 1, 0f));
             yield return new WaitForSeconds(4);
             em.enabled = false;
             DisableAll();

@@ -131,7 +131,7 @@ public class Quiz : MonoBehaviour
 		// generate random question and find unasked question
 		while(!possibleQuestionIds.Contains(qRand) && DataHandler.jsonQuiz_node["QUESTIONS"][qRand] != null)
 		{
-			qRand = Mathf.FloorToInt( UnityEngine.Random.Range(0, quizArrayLength));
+			qRand = UnityEngine.Random.Range(0, quizArrayLength);
 		}
 
 		Debug.LogWarning("qRand Question ID: " + qRand);

@@ -128,11 +128,10 @@ public class RemoteServer : MonoBehaviour
 
 		if(!string.IsNullOrEmpty(www.error))
 		{
-			Debug.LogWarning(string.Empty + www.error + "URL: " + urlVersion);
+			Debug.LogWarning(www.error + "URL: " + urlVersion);
 		}
 		else
 		{
-			String remoteVersionText = www.text;
 			var success = Int32.TryParse(www.text, out remoteVersion);
 			
 			// do the version comparison
@@ -165,13 +164,13 @@ public class RemoteServer : MonoBehaviour
 		requestedFilesizesTotalMB = 0;
 		foreach(string thumb in thumbDownloadQueue)
 		{
-			Debug.Log(string.Empty + urlThumbnails + thumb);
+			Debug.Log(urlThumbnails + thumb);
 			
 			filesToDownload.Add(urlThumbnails + thumb);
 		}
 		foreach(string tex in skyboxDownloadQueue)
 		{
-			Debug.Log(string.Empty + urlTextures + tex);
+			Debug.Log(urlTextures + tex);
 			
 			filesToDownload.Add(urlTextures + tex);
 		}
@@ -269,9 +268,8 @@ public class RemoteServer : MonoBehaviour
 				UserInterface.LoadingSymbolOn(10);
 				// The initial size is a placeholder; LoadImageIntoTexture resizes to the
 				// downloaded image. Panoramas are stored as JPG, thumbnails as PNG.
-				Texture2D tempTex = new Texture2D(2048, 1024, TextureFormat.RGB24, false);
-				www.LoadImageIntoTexture(tempTex);
-				tex = tempTex;
+				tex = new Texture2D(2048, 1024, TextureFormat.RGB24, false);
+				www.LoadImageIntoTexture(tex);
 				byte[] bytes = tex.EncodeToJPG();
 				yield return bytes;
 				File.WriteAllBytes(localDevice.skyboxTextureFolder + filename , bytes);
@@ -283,9 +281,8 @@ public class RemoteServer : MonoBehaviour
 			if(isThumbnailTexture)
 			{
 				UserInterface.LoadingSymbolOn(10);
-				Texture2D tempTex = new Texture2D(256, 256, TextureFormat.RGB24, false);
-				www.LoadImageIntoTexture(tempTex);
-				tex = tempTex;
+				tex = new Texture2D(256, 256, TextureFormat.RGB24, false);
+				www.LoadImageIntoTexture(tex);
 				byte[] bytes = tex.EncodeToPNG();
 				yield return bytes;
 				File.WriteAllBytes(localDevice.thumbnailTextureFolder + filename , bytes);
@@ -404,9 +401,8 @@ public class RemoteServer : MonoBehaviour
 		else
 		{
 
-			Texture2D tempTex = new Texture2D(256, 256, TextureFormat.RGB24, false);
-			www.LoadImageIntoTexture(tempTex);
-			tex = tempTex;
+			tex = new Texture2D(256, 256, TextureFormat.RGB24, false);
+			www.LoadImageIntoTexture(tex);
 			byte[] bytes = tex.EncodeToPNG();
 			yield return bytes;
 			File.WriteAllBytes(localDevice.thumbnailTextureFolder + thumb , bytes);

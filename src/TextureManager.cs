@@ -124,10 +124,7 @@ public class TextureManager : MonoBehaviour
 		
 		if (Resources.Load("pano/" + t) != null)
 		{
-			Texture2D newTex = new Texture2D(4, 4, TextureFormat.ARGB32, false);
-			newTex = Resources.Load("pano/" + t) as Texture2D;
-			
-			skyboxTexture = newTex;
+			skyboxTexture = Resources.Load("pano/" + t) as Texture2D;
 			skyboxTexture.wrapMode = TextureWrapMode.Clamp;
 			
 

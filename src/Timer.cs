@@ -110,7 +110,7 @@ public class Timer : MonoBehaviour
         {
             if (GameManager.currentPoiID == gameManager.currentSetIDList[i])
             {
-                PointOfInterest poi = gameManager.currentSet[i].gameObject.GetComponent<PointOfInterest>();
+                PointOfInterest poi = gameManager.currentSet[i].GetComponent<PointOfInterest>();
                 Debug.Log("Got current poi: " + gameManager.currentSetIDList[i]);
                 poi.active = true;
                 poi.panoFinished = true;

@@ -61,7 +61,7 @@ public class UserInterface : MonoBehaviour
 		overlay = canvas.transform.Find("UI_overlay").gameObject;
         audioManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<AudioManager>();
         gameManager = audioManager.gameObject.GetComponent<GameManager>();
-        thumbPanel = GameObject.FindGameObjectWithTag("ThumbPanelTag").gameObject;
+        thumbPanel = GameObject.FindGameObjectWithTag("ThumbPanelTag");
 	}
 	
 	void Start()
@@ -414,7 +414,7 @@ public class UserInterface : MonoBehaviour
 
 		Button ButtonNextLevel = the6thButton.transform.GetChild(3).GetComponent<Button>();
 		ButtonNextLevel.interactable = show;
-		ButtonNextLevel.GetComponent<Button>().animator.enabled = show;
+		ButtonNextLevel.animator.enabled = show;
 
 		the6thButton.transform.GetChild(3).gameObject.SetActive(show);
 		
