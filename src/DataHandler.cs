@@ -843,11 +843,11 @@ public class DataHandler : MonoBehaviour {
         // order with no gaps, one per found POI.
         for (int i = 0; i < 5 && i < gameManager.currentSetIDList.Count; i++)
         {
-            int setGOActive = gameManager.currentSetIDList[i];
+            int setPoiId = gameManager.currentSetIDList[i];
 
             foreach (GameObject go in gameManager.allLevelPoiGoList)
             {
-                if (go.name == setGOActive.ToString("00") )
+                if (go.name == setPoiId.ToString("00") )
                 {
                     Debug.Log("Found Poi: " + go.name);
                     PointOfInterest poi = go.GetComponent<PointOfInterest>();
@@ -861,7 +861,7 @@ public class DataHandler : MonoBehaviour {
                     StartCoroutine(InvokeEnableButtons(btn));
                     poi.InitializePoi();
                     btn++;
-                    currentSetDebug = currentSetDebug + " {btn: " + btn + " poiID: " + poi.id + " setGOActive(d): " + setGOActive + "}";
+                    currentSetDebug = currentSetDebug + " {btn: " + btn + " poiID: " + poi.id + " setPoiId(d): " + setPoiId + "}";
                 }  
             }         
         }
@@ -888,13 +888,13 @@ public class DataHandler : MonoBehaviour {
 
         // i is an id used as an array index, as in LoadPoi. The object's name, skybox and
         // thumbnail keys all derive from this ID in two-digit form.
-        int idk = jsonLocalData_node["POINTSOFINTEREST"][i][0]["ID"];
-        poi.id = idk;
+        int poiId = jsonLocalData_node["POINTSOFINTEREST"][i][0]["ID"];
+        poi.id = poiId;
         poiGO.name = poi.id.ToString("00");
         poi.map_x = jsonLocalData_node["POINTSOFINTEREST"][i][1]["MAP_X"];
         poi.map_y = jsonLocalData_node["POINTSOFINTEREST"][i][2]["MAP_Y"];
-        poi.skyboxTexture = idk.ToString("00");
-        poi.thumbnailTexture = idk.ToString("00");
+        poi.skyboxTexture = poiId.ToString("00");
+        poi.thumbnailTexture = poiId.ToString("00");
         poi.level = jsonLocalData_node["POINTSOFINTEREST"][i][3]["LEVEL"];
         poi.aud = jsonLocalData_node["POINTSOFINTEREST"][i][4]["GLOBALAUDIO"];
         poi.ptcls = jsonLocalData_node["POINTSOFINTEREST"][i][5]["PARTICLES"];        
@@ -908,7 +908,7 @@ public class DataHandler : MonoBehaviour {
 
         // Saved progress is applied only when the save entry at the same index has the same ID.
         // Otherwise the POI keeps the prefab's defaults.
-        if (idk == jsonSaveData_node["POINTSOFINTEREST"][i][0]["ID"])
+        if (poiId == jsonSaveData_node["POINTSOFINTEREST"][i][0]["ID"])
         {
             poi.active = jsonSaveData_node["POINTSOFINTEREST"][i][1]["ACTIVE"];
             poi.totalFinished = jsonSaveData_node["POINTSOFINTEREST"][i][2]["TOTAL_FINISHED"];

@@ -7,12 +7,12 @@ public class LineFooter : MonoBehaviour
 {
     public GameObject[] buttonObjects;
 
-    int isOn;
+    int activeButtons;
     public void ToggleLine(){
-        isOn = 0;
-        foreach( GameObject buttOb in buttonObjects){
-            if(buttOb.activeInHierarchy){ isOn ++; }
+        activeButtons = 0;
+        foreach( GameObject buttonObject in buttonObjects){
+            if(buttonObject.activeInHierarchy){ activeButtons ++; }
         }
-        if(isOn > 0){ gameObject.SetActive(true); }else{ gameObject.SetActive(false); }
+        if(activeButtons > 0){ gameObject.SetActive(true); }else{ gameObject.SetActive(false); }
     }
 }

@@ -143,8 +143,8 @@ public class Map : MonoBehaviour
         if(marker == null){
             marker = GameObject.FindGameObjectWithTag("Marker");
         }
-        int dd = Mathf.CeilToInt( Vector3.Distance( new Vector3(markerPosX, markerPosY, 0), new Vector3(poiConvertedPositionX, poiConvertedPositionY, 0) ));
-        markerDebugText.text = "Marker dist: " + dd + " m";
+        int markerDistance = Mathf.CeilToInt( Vector3.Distance( new Vector3(markerPosX, markerPosY, 0), new Vector3(poiConvertedPositionX, poiConvertedPositionY, 0) ));
+        markerDebugText.text = "Marker dist: " + markerDistance + " m";
     }
 
     /// <summary>

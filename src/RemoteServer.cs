@@ -175,15 +175,15 @@ public class RemoteServer : MonoBehaviour
 			filesToDownload.Add(urlTextures + tex);
 		}
 		
-		string[] sizes = filesToDownload.ToArray();
+		string[] urls = filesToDownload.ToArray();
 		fileSizeRequestFinished = false;
-		string sizesDebug = string.Empty;
-		foreach(string s in sizes)
+		string urlsDebug = string.Empty;
+		foreach(string s in urls)
 		{
-			sizesDebug = sizesDebug + " " + s;
+			urlsDebug = urlsDebug + " " + s;
 		}
-		Debug.Log("Sizes: " + sizesDebug);
-		yield return CalculateTotalSize(sizes);
+		Debug.Log("Sizes: " + urlsDebug);
+		yield return CalculateTotalSize(urls);
 		Debug.LogWarning("Downloadsize: " + requestedFilesizesTotalMB);
 		localDevice.CheckDiskSpace();
 		

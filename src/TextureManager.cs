@@ -143,19 +143,19 @@ public class TextureManager : MonoBehaviour
 	{
 		// Downloaded panoramas are looked up as name plus ".jpg" in the skybox folder, matching
 		// how GetRemoteFile stores them under their remote filename.
-		Texture2D newEmptyTexture = LoadJPG(  localDevice.skyboxTextureFolder + s + ".jpg");
+		Texture2D loadedTexture = LoadJPG(  localDevice.skyboxTextureFolder + s + ".jpg");
 
 		Debug.Log("Try file: " + localDevice.skyboxTextureFolder + s + ".jpg");
 		
-		yield return newEmptyTexture;
-		if(newEmptyTexture == null)
+		yield return loadedTexture;
+		if(loadedTexture == null)
 		{
 			Debug.LogError("Texture is null :( .");
 			// A missing file is only logged, and the skybox stays as it is.
 			yield break;
 		}
 		
-		skyboxTexture = newEmptyTexture;
+		skyboxTexture = loadedTexture;
 		skyboxTexture.wrapMode = TextureWrapMode.Clamp;
 
 		ApplyNewSkybox(skyboxTexture);
@@ -166,16 +166,16 @@ public class TextureManager : MonoBehaviour
 	public IEnumerator LoadThumbnail(GameObject pPoiGO, string thumbPath)
 	{
 
-		Texture2D newEmptyTexture = LoadPNG( thumbPath);
+		Texture2D loadedTexture = LoadPNG( thumbPath);
 
-		yield return newEmptyTexture;
-		if(newEmptyTexture == null)
+		yield return loadedTexture;
+		if(loadedTexture == null)
 		{
 			Debug.LogError("Texture is null :( .");
 		}
 
 		// A null texture is still assigned, so the point's previous thumbnail is cleared.
-		pPoiGO.GetComponent<PointOfInterest>().thumbnail = newEmptyTexture;
+		pPoiGO.GetComponent<PointOfInterest>().thumbnail = loadedTexture;
 		POIApplyThumbnail(pPoiGO);
 
 	}

@@ -390,8 +390,8 @@ public class UserInterface : MonoBehaviour
 	public void ButtonRetryLevel(bool show)
 	{		
 
-		Button button4 = the6thButton.transform.GetChild(2).GetComponent<Button>();
-		button4.interactable = show;
+		Button retryButton = the6thButton.transform.GetChild(2).GetComponent<Button>();
+		retryButton.interactable = show;
 		
 		if (DataHandler.jsonMessage_node != null)
 		{
@@ -412,9 +412,9 @@ public class UserInterface : MonoBehaviour
 			audioManager.PlayNextLevel();
 		}
 
-		Button ButtonNextLevel = the6thButton.transform.GetChild(3).GetComponent<Button>();
-		ButtonNextLevel.interactable = show;
-		ButtonNextLevel.animator.enabled = show;
+		Button nextLevelButton = the6thButton.transform.GetChild(3).GetComponent<Button>();
+		nextLevelButton.interactable = show;
+		nextLevelButton.animator.enabled = show;
 
 		the6thButton.transform.GetChild(3).gameObject.SetActive(show);
 		

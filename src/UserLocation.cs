@@ -46,7 +46,7 @@ public class UserLocation : MonoBehaviour {
 	//factor long2meter
 	Vector2 factor = new Vector2(57762.83f, 86096.26f);
 
-	int it;
+	int gpsCheckCount;
 
 	bool continuousCheckRunning;
 	void Start () {
@@ -275,7 +275,7 @@ if (!pcTestGPSenabled) {
 			continuousCheckRunning = true;
 			questGPSDebug.text += "$G>";
 			StartCoroutine (GPSactiveCheck ());
-			it++;
+			gpsCheckCount++;
 			yield return new WaitForSeconds (5);
 			StartCoroutine(ContGPSCheck());
 		} else {
