@@ -11,7 +11,7 @@ public class DebugText : MonoBehaviour
   void Awake()
   {
     myText = GetComponent<Text>();
-    DebugMode.debText = myText.transform.GetComponent<DebugText>();
+    DebugMode.debText = this;
     DebugMode.s_debugTextUI = myText;
 
   }

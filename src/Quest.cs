@@ -111,7 +111,7 @@ public class Quest : MonoBehaviour
         {
             if (userLocation.isReceivingSignal)
             {
-                questDistanceText.GetComponent<Text>().text = string.Empty + intDistance + " m " + DataHandler.jsonMessage_node["MESSAGES"][19];
+                questDistanceText.GetComponent<Text>().text = intDistance + " m " + DataHandler.jsonMessage_node["MESSAGES"][19];
             }
             else
             {

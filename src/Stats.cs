@@ -23,6 +23,6 @@ public class Stats : MonoBehaviour {
 			dynStats.text += GameManager.lvlStats[i] + " / " + GameManager.totalStars + "\n";
 			totSum += GameManager.totalStars;
 		}
-		dynStats.text += string.Empty + sum + " / " + totSum;
+		dynStats.text += sum + " / " + totSum;
 	}
 }
